@@ -288,7 +288,7 @@ public class dialogueManager : MonoBehaviour
 
         // Every line needs at least two emotion entries, index 0 for actor 1 and index 1 for actor
         // 2. An emotion not listed here leaves the previous sprite in place.
-        if (dialogue[curLine].emotions[_id] == actorHandler.Emotion.Normal)
+        if (dialogue[curLine].emotions[_id] == actorHandler.Emotion.Neutral)
         {
             _ui.sprite = handler.emotions.defaultSprites[Random.Range(0, handler.emotions.defaultSprites.Length)];
         }

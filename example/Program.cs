@@ -1,0 +1,1 @@
+class program { static void Main() {} }
