@@ -8,6 +8,9 @@ public class DBManager : MonoBehaviour
 {
     public globalManager manager;
     public uploadHS downloader;
+    public highscore hsTable;
+    public login loginScript;
+    public string url = "http://www.games.example/";
 
     IEnumerator GetHS()
     {
@@ -20,6 +23,10 @@ public class DBManager : MonoBehaviour
     }
 
     public void Create()
+    {
+    }
+
+    public void Login()
     {
     }
 }
