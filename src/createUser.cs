@@ -63,7 +63,7 @@ public class createUser : MonoBehaviour
         ES3.Save("password", savedPassword, path);
         ES3.Save("loggedIn", true, path);
         ES3.Save("username", savedName, path);
-        manager.playerName = savedName;
+        manager.userName = savedName;
         dbScript.Create();
     }
 }

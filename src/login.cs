@@ -24,7 +24,18 @@ public class login : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// DBManager calls this when the server accepts the password: logged in as createUser does,
+    /// then the profile is synced.
+    /// </summary>
     public void CheckLogin(int id, string user)
     {
+        string path = "logged.es3";
+        if (ES3.FileExists(path)) ES3.DeleteFile(path);
+        ES3.Save("password", pass.text, path);
+        ES3.Save("loggedIn", true, path);
+        ES3.Save("username", user, path);
+        manager.userName = user;
+        manager.database.downloader.Download();
     }
 }

@@ -206,6 +206,14 @@ namespace UnityEngine
             return default(T);
         }
 
+        public T[] GetComponents<T>()
+        {
+            var found = new List<T>();
+            foreach (Component c in components)
+                if (c is T && !c.destroyed) found.Add((T)(object)c);
+            return found.ToArray();
+        }
+
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parentTransform)
