@@ -98,5 +98,6 @@ public class avatarAnimator : MonoBehaviour
 
     public void Lock()
     {
+        lockRotation = true;
     }
 }

@@ -206,7 +206,8 @@ public class counterBehaviour : MonoBehaviour
     {
         if (level < 3)
         {
-            level++;            
+            level++;
+            rend.sprite = levelSprites[level - 1];
         }
         else
         {
@@ -215,7 +216,6 @@ public class counterBehaviour : MonoBehaviour
             singleUnit.SetActive(true);
         }
 
-        rend.sprite = levelSprites[level];
         main.manager.save.SaveCounters();
     }
 

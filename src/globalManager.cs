@@ -55,11 +55,11 @@ public class globalManager : MonoBehaviour
     public float costMult = 1;
 
     [Range(0, 1)]
-    public float idealSweetness = 0.3f;
+    public float idealSweetness = 0.2f;
     [Range(0, 1)]
     public float idealHotness = 0.5f;
     [Range(0, 1)]
-    public float idealCaffeine = 0.3f;
+    public float idealCaffeine = 0.2f;
 
     public float popularity;
     public float popularityBuffer;              //popularity target, changed by customers and dialogues

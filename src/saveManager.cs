@@ -41,8 +41,8 @@ public class saveManager : MonoBehaviour {
         settings.handler.LoadSettings();
         manager.money = ES3.Load<float>("money", filename);
         string[] grossProfit = ES3.Load<string>("grossProfit", "player.es3").Split('-');
-        manager.totalRevenue = int.Parse(grossProfit[0]);
-        manager.goodsCost = int.Parse(grossProfit[1]);
+        manager.totalRevenue = float.Parse(grossProfit[0]);
+        manager.goodsCost = float.Parse(grossProfit[1]);
         manager.grossProfit = manager.totalRevenue - manager.goodsCost;
 
         manager.curDay = ES3.Load<int>("curDay", filename);

@@ -192,6 +192,8 @@ public class settings : MonoBehaviour
 
     public void LoadSettings()
     {
+        BGM(0);
+        SFX(0);
         // The player gets a sixth of the stored volume, so level 3 plays at about 0.167.
         bgmPlayer.volume = bgmVolume / 6;
         Shader.SetGlobalFloat("dofIntensity", dofSlider.value * 0.01f);

@@ -90,6 +90,7 @@ public class textAnimator : MonoBehaviour
             if(!check && s.Length > 1)
             {
                 Command(s);
+                s = string.Empty;
             }
         }
     }
@@ -204,6 +205,7 @@ public class textAnimator : MonoBehaviour
             if (!check && s.Length > 1)
             {
                 Action(s);
+                s = string.Empty;
             }
         }
     }
@@ -214,9 +216,9 @@ public class textAnimator : MonoBehaviour
         aud.clip = voiceClips[Random.Range(0, voiceClips.Length)];
         aud.Play();
 
-        string[] s = _command.Split('*');
-        // For "*wave*" the split gives "", "wave" and "", so the text becomes the action alone in
-        // orange, with the color then set back to white.
+        string[] s = text.Split('*');
+        // For "She waves *wave* hello" the split gives "She waves ", "wave" and " hello", so the
+        // action is coloured orange inside its line, with the color then set back to white.
         string f = s[0] + "<#FF8200>" + s[1] + "<#FFFFFF>" + s[2];
        
         text = f;

@@ -137,6 +137,7 @@ namespace UnityEngine
         {
             transform = Array.IndexOf(types, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform();
             transform.gameObject = this;
+            transform.name = name;
             components.Add(transform);
             foreach (Type t in types)
                 if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
