@@ -39,6 +39,7 @@ public class gameTest : IDisposable
     protected void OpenDay()
     {
         game.Press("manager", "OpenPlay");
+        game.Press("manager", "Shop");
         for (int i = 0; i < 3; i++)
         {
             game.Press("shopHandler", "AddMilk", "1");

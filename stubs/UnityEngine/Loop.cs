@@ -31,8 +31,13 @@ namespace UnityEngine
             public float rate;
         }
 
+        /// <summary>
+        /// Unloads the scene, as loading another does: every live script is disabled.
+        /// </summary>
         public static void Clear()
         {
+            foreach (Component c in all.ToArray())
+                if (!c.destroyed && c.gameObject.activeInHierarchy) c.Disable();
             running = false;
             all.Clear();
             destroyQueue.Clear();
