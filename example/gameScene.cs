@@ -328,6 +328,7 @@ public class gameScene
         {
             restore.houseRends[i] = Rend("housePiece" + i, house.transform);
             restore.houseRends[i].sprite = restore.originalPieces[i];
+            restore.houseRends[i].transform.localPosition = Vector3.zero;   //the pieces sit on the house, at its depth
             restore.buttons[i] = Btn("repair" + i, restore.upgradeRoot.transform);
         }
         restore.costs = new[] { 30, 60, 90, 120 };

@@ -175,6 +175,7 @@ public class characterSelect : MonoBehaviour
         SetAvatars();
         manager.menu.mainRoot.SetActive(true);
         manager.characterSelection = selection;
+        manager.playerName = selection == 0 ? "Maya" : "Mia";
         root.SetActive(false);
         tutorialScript.enabled = true;
 

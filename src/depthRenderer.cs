@@ -42,7 +42,7 @@ public class depthRenderer : MonoBehaviour
             // white.
             copyRend.color = new Color(1, 1, 1, 1) * Mathf.Clamp01(rend[i].transform.position.z * 10);
             if (sync)
-                synced[i] = rend[i];
+                synced[i] = copyRend;
         }
 
         // Without syncing, LateUpdate is not needed, so the component switches itself off.

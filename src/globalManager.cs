@@ -133,9 +133,12 @@ public class globalManager : MonoBehaviour
         messageText.text = _text;
     }
 
+    /// <summary>
+    /// Ends the offer on screen. curOrder stays: CallCar clears the offer right after calling the
+    /// car, whose Delivery then takes and pays curOrder; the next OpenDelivery draws a new one.
+    /// </summary>
     public void ClearOrders()
     {
-        curOrder = 0;
         orderText.text = string.Empty;
     }
 

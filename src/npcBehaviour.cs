@@ -227,7 +227,7 @@ public class npcBehaviour : MonoBehaviour
             int id = flags[Random.Range(0, flags.Count)];
             PlayEmote(id);              //if any of the above states are true, complain
         }
-        else PlayEmote(6);              //if not, be happy
+        else if (tempPop) PlayEmote(6); //if not, be happy, unless they could not pay
 
         // A paying customer never leaves the shared popularity buffer below zero.
         if (tempPop && manager.popularityBuffer < 0) manager.popularityBuffer = 0;

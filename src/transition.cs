@@ -79,6 +79,9 @@ public class transition : MonoBehaviour
         target = _target;
         fadeSpeed = _speed;
         function = _function;
+        // Asked for while the screen is already black (by the call of another transition), the
+        // call runs at once, since the one-shot call at full black has passed.
+        if (fade && fadeImage.color.a >= 1) target.SendMessage(function);
         fade = true;
         active = true;
     }

@@ -1,6 +1,8 @@
 // Replacement for the downloader plug-in (UploadAndDownload): the members uploadHS calls, over real
 // HTTP. The requests run on background tasks; their events wait in a queue and are raised from
-// Update, on the frame loop, as the plug-in raises them on Unity's main thread.
+// Update, on the frame loop, as the plug-in raises them on Unity's main thread. The host runs frames
+// faster than real time, so Update first awaits the request in flight (up to 10 s): the local server
+// answers within a frame, and uploadHS's one-second timer fires only when a download fails.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +25,7 @@ public class UploadAndDownload : MonoBehaviour
 
     static HttpClient client = new HttpClient();
     List<Action> events = new List<Action>();      //raised at the next Update
+    Task pending = Task.CompletedTask;              //the request in flight
 
     public class Data
     {
@@ -31,6 +34,7 @@ public class UploadAndDownload : MonoBehaviour
 
     void Update()
     {
+        pending.Wait(TimeSpan.FromSeconds(10));
         Action[] due;
         lock (events)
         {
@@ -54,7 +58,7 @@ public class UploadAndDownload : MonoBehaviour
     {
         IsDownloading = true;
         Raise(() => onProgress?.Invoke(0));
-        Task.Run(async () =>
+        pending = Task.Run(async () =>
         {
             try
             {
@@ -120,7 +124,7 @@ public class UploadAndDownload : MonoBehaviour
                 return;
             }
             onUploadProgress?.Invoke(0);
-            Task.Run(async () =>
+            pending = Task.Run(async () =>
             {
                 try
                 {

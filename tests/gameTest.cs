@@ -49,6 +49,7 @@ public class gameTest : IDisposable
         }
         game.Press("shopHandler", "AddSpice", "1");
         game.Press("shopHandler", "Checkout");
+        game.Press("manager", "Prep");
         game.Press("recipeHandler", "AddSpice", "1");
         game.Slide("saveManager", "recipeTempSlider", 0.5f);
         game.Press("manager", "TurnIn");
