@@ -79,8 +79,8 @@ public class transition : MonoBehaviour
         target = _target;
         fadeSpeed = _speed;
         function = _function;
-        // Asked for while the screen is already black (by the call of another transition), the
-        // call runs at once, since the one-shot call at full black has passed.
+        // Asked for at full black, by the call another transition makes there (EndDay's OpenPlay
+        // opening a dialogue), the call runs at once: the one-shot call at full black is spent.
         if (fade && fadeImage.color.a >= 1) target.SendMessage(function);
         fade = true;
         active = true;
