@@ -8,8 +8,7 @@ public class dayTests : gameTest
 {
     static List<npcBehaviour> Customers()
     {
-        var all = (List<Component>)typeof(Loop).GetField("all", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        return all.OfType<npcBehaviour>().Where(c => c && c.gameObject.activeInHierarchy).ToList();
+        return Live<npcBehaviour>().Where(c => c && c.gameObject.activeInHierarchy).ToList();
     }
 
     void WaitFor(System.Func<bool> done, float seconds)

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -62,6 +65,13 @@ public class gameTest : IDisposable
         foreach (GameObject go in game.scene.objects)
             if (go && go.GetComponent<T>() != null) return go.GetComponent<T>();
         return null;
+    }
+
+    /// <summary>Live scripts of a class, clones included.</summary>
+    protected static IEnumerable<T> Live<T>()
+    {
+        var all = (List<Component>)typeof(Loop).GetField("all", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        return all.OfType<T>();
     }
 
     public void Dispose()

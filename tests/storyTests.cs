@@ -6,13 +6,6 @@ using Xunit;
 
 public class storyTests : gameTest
 {
-    /// <summary>Live scripts of a class, clones included.</summary>
-    static IEnumerable<T> Live<T>()
-    {
-        var all = (List<Component>)typeof(Loop).GetField("all", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        return all.OfType<T>();
-    }
-
     [Fact]
     public void DayOneDialoguePagesItsLinesRunsCommandsAndCallbacksAndIsSaved()
     {
