@@ -74,7 +74,6 @@ public class globalManager : MonoBehaviour
 
     public bool fade;
     public int fadeDir;
-    public float fadeSpeed = 0.5f;
 
     public float rainBoost;
     public float snowBoost;
@@ -101,7 +100,7 @@ public class globalManager : MonoBehaviour
             // The screen darkens at fadeDir 1; at full black the stand opens (Setup sets fadeDir
             // to -1) and the screen clears again.
             Color c = fadeScreen.color;
-            c.a = Mathf.Clamp01(c.a + fadeDir * fadeSpeed * Time.deltaTime);
+            c.a = Mathf.Clamp01(c.a + fadeDir * 0.5f * Time.deltaTime);
             fadeScreen.color = c;
             if (fadeDir == 1 && c.a >= 1)
                 menu.Setup();
@@ -114,18 +113,15 @@ public class globalManager : MonoBehaviour
             timeOfDay += Time.deltaTime;
             // The day ends with the day/night cycle, which stops at its last colour.
             if (!dayNightScript.active)
-                CloseDay();
+            {
+                isOpen = false;
+                spawners.SetActive(false);
+                Time.timeScale = 1;
+                dailyProfit = money - startMoney;
+                dailyPopularity = popularity;
+                statDisplay.SetActive(true);
+            }
         }
-    }
-
-    public void CloseDay()
-    {
-        isOpen = false;
-        spawners.SetActive(false);
-        Time.timeScale = 1;
-        dailyProfit = money - startMoney;
-        dailyPopularity = popularity;
-        statDisplay.SetActive(true);
     }
 
     public void MessageToPlayer(string _text)

@@ -376,10 +376,7 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
-
-        public int childCount { get { return children.Count; } }
 
         // The world position is kept, as SetParent does by default
         public void SetParent(Transform newParent)
