@@ -164,8 +164,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (value == activeSelfValue) return;
-            bool was = activeInHierarchy;
-            if (!value) ForEachAlive(c => { if (was) c.Disable(); });
+            if (!value && activeInHierarchy) ForEachAlive(c => c.Disable());
             activeSelfValue = value;
             if (value && activeInHierarchy) Wake();
         }
@@ -248,10 +247,16 @@ namespace UnityEngine
         internal void DestroyNow()
         {
             if (destroyed) return;
-            ForEachAlive(c => { if (activeInHierarchy) c.Disable(); });
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
-            foreach (Component c in components) c.destroyed = true;
+            if (activeInHierarchy) ForEachAlive(c => c.Disable());
+            MarkDestroyed();
             if (transform.parentTransform != null) transform.parentTransform.children.Remove(transform);
+        }
+
+        // The whole tree, each script disabled once before
+        void MarkDestroyed()
+        {
+            foreach (Transform child in transform.children) child.gameObject.MarkDestroyed();
+            foreach (Component c in components) c.destroyed = true;
             destroyed = true;
         }
     }
