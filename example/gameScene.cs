@@ -53,6 +53,22 @@ public class gameScene
         return go.AddComponent<AudioSource>();
     }
 
+    // A panel that slides up into place when opened and turns off once it has slid out
+    uiAnimator Anim(GameObject root, Transform target)
+    {
+        uiAnimator anim = root.AddComponent<uiAnimator>();
+        anim.aud = Aud(root);
+        anim.root = root;
+        anim.target = target;
+        anim.animSpeed = 5;
+        anim.animDistance = 50;
+        anim.direction = uiAnimator.Direction.Up;
+        anim.disableOnEnd = true;
+        anim.whooshIn = Clip("whooshIn");
+        anim.whooshOut = Clip("whooshOut");
+        return anim;
+    }
+
     static AudioClip Clip(string name, float length = 1)
     {
         return new AudioClip { name = name, length = length };
@@ -109,12 +125,13 @@ public class gameScene
         manager.orderText = Label("orderText", ui.transform);
         manager.moneyAnim = Obj("moneyAnim", ui.transform).AddComponent<Animator>();
 
-        // Settings come before the save, which reads settings.handler
-        GameObject settingsObj = Obj("settings", ui.transform);
+        // Settings come before the save, which reads settings.handler; the script sits outside ui,
+        // which the opening cinematic turns off, and its panel under it
+        GameObject settingsObj = Obj("settings");
         settings set = settingsObj.AddComponent<settings>();
         set.manager = manager;
-        set.root = Obj("settingsPanel", settingsObj.transform, false);
-        set.close = Obj("settingsClose", settingsObj.transform, false);
+        set.root = Obj("settingsPanel", ui.transform, false);
+        set.close = Obj("settingsClose", ui.transform, false);
         set.bgmLevels = new[] { Img("bgm0", set.root.transform), Img("bgm1", set.root.transform), Img("bgm2", set.root.transform) };
         set.sfxLevels = new[] { Img("sfx0", set.root.transform), Img("sfx1", set.root.transform), Img("sfx2", set.root.transform) };
         set.dofSlider = Obj("dofSlider", set.root.transform).AddComponent<Slider>();
@@ -125,6 +142,11 @@ public class gameScene
 
         // Menus
         menu.mainRoot = Obj("mainRoot", ui.transform);
+        // The main menu pops in: its clip scales it up from nothing over a quarter second
+        menu.mainRoot.transform.localScale = Vector3.zero;
+        Animator pop = menu.mainRoot.AddComponent<Animator>();
+        pop.length = 0.25f;
+        pop.clip = t => menu.mainRoot.transform.localScale = Vector3.one * Mathf.Clamp01(t / pop.length);
         menu.playMenu = Obj("playMenu", ui.transform);
         menu.highscoreMenu = Obj("highscoreMenu", ui.transform, false);
         menu.optionsMenu = Obj("optionsMenu", ui.transform, false);
@@ -137,22 +159,13 @@ public class gameScene
         menu.fastForwardButton = Img("fastForward", menu.gameUI.transform);
         menu.timeSprites = new[] { Art("play"), Art("pause") };
         menu.prepMenu = Obj("prepMenu", ui.transform, false);
-        uiAnimator prepAnim = menu.prepMenu.AddComponent<uiAnimator>();
-        prepAnim.aud = Aud(menu.prepMenu);
-        prepAnim.root = menu.prepMenu;
-        prepAnim.target = Obj("prepPanel", menu.prepMenu.transform).transform;
+        uiAnimator prepAnim = Anim(menu.prepMenu, Obj("prepPanel", menu.prepMenu.transform).transform);
         prepAnim.closeButton = Obj("prepClose", ui.transform, false);
-        prepAnim.animSpeed = 5;
-        prepAnim.animDistance = 50;
-        prepAnim.direction = uiAnimator.Direction.Up;
-        prepAnim.disableOnEnd = true;
-        prepAnim.whooshIn = Clip("whooshIn");
-        prepAnim.whooshOut = Clip("whooshOut");
-        menu.uiAnims = new[] { prepAnim };
         menu.forecast = Obj("forecast", ui.transform, false);
         menu.gear = Obj("gear", ui.transform, false);
         menu.shop = Obj("shop", ui.transform, false);
         menu.prep = Obj("prep", ui.transform, false);
+        menu.uiAnims = new[] { prepAnim, Anim(menu.forecast, menu.forecast.transform), Anim(menu.gear, menu.gear.transform), Anim(menu.shop, menu.shop.transform), Anim(menu.prep, menu.prep.transform) };
         menu.milkBacker = Img("milkBacker", menu.prep.transform);
         menu.spiceBacker = Img("spiceBacker", menu.prep.transform);
         menu.coffeeBacker = Img("coffeeBacker", menu.prep.transform);
@@ -265,9 +278,10 @@ public class gameScene
             recipe.refills[i] = new recipeHandler.RefillContainer { button = button, anim = anim, tempIcon = Img("tempIcon" + i, button.transform), remainingText = Obj("remaining" + i, recipe.refillRoot.transform, i == 0) };
             recipe.cupCountText[i] = Label("cupCount" + i, recipe.refillRoot.transform);
         }
-        GameObject tempSlider = Obj("tempSlider", menu.prep.transform);
-        Slider slider = tempSlider.AddComponent<Slider>();
-        tempKnob knob = tempSlider.AddComponent<tempKnob>();
+        // The slider sits on the prep panel; its knob script runs from the start, so a loaded
+        // temperature is the recipe's before the panel is first opened
+        Slider slider = Obj("tempSlider", menu.prep.transform).AddComponent<Slider>();
+        tempKnob knob = counters.AddComponent<tempKnob>();
         knob.main = recipe;
         knob.tempSlider = slider;
 
@@ -634,6 +648,7 @@ public class gameScene
         save.saveIcon = Obj("saveIcon", ui.transform, false);
         save._tutorials = tut;
         save.counterUpgradeRoot = Obj("counterUpgradeRoot", ui.transform);
+        save.openTut = true;
 
         GameObject choice = Obj("characterSelect", ui.transform);
         characterSelect select = choice.AddComponent<characterSelect>();

@@ -179,7 +179,7 @@ public class counterBehaviour : MonoBehaviour
     {
         leveling = true;
 
-        if (level == 3)
+        if (level >= 3)
         {
             manager.menu.recipe.maxCups[id] = 20;
         }

@@ -47,9 +47,8 @@ public class finalShop : MonoBehaviour
                 upgradeButton.gameObject.SetActive(false);
                 upgradeRoot.gameObject.SetActive(false);
                 upgradeConfirm.gameObject.SetActive(false);
-                this.enabled = false;
             }
-            else
+            else if (q < upgrade.Length)
             {
                 upgradeButton.gameObject.SetActive(true);
             }

@@ -307,6 +307,7 @@ public class menuHandler : MonoBehaviour
         CloseAll();
         sfx.Confirm();
         forecast.SetActive(true);
+        forecast.SendMessage("Open");
     }
 
     public void Gear()
@@ -315,6 +316,7 @@ public class menuHandler : MonoBehaviour
         manager.save._tutorials.OpenTutorial(4);
         sfx.Confirm();
         gear.SetActive(true);
+        gear.SendMessage("Open");
     }
 
     public void Shop()
@@ -323,6 +325,7 @@ public class menuHandler : MonoBehaviour
         CloseAll();
         sfx.Confirm();
         shop.SetActive(true);
+        shop.SendMessage("Open");
     }
 
     public void Prep()
@@ -331,6 +334,7 @@ public class menuHandler : MonoBehaviour
         manager.save._tutorials.OpenTutorial(3);
         sfx.Confirm();
         prep.SetActive(true);
+        prep.SendMessage("Open");
     }
 
     public void Canopy()

@@ -66,6 +66,7 @@ public class npcSpawner : MonoBehaviour
             npcBehaviour _buff = Instantiate(npcSpawn, transform.position, Quaternion.identity).GetComponent<npcBehaviour>();
             int id = Random.Range(0, activeShops.Count);
             _buff.target = activeShops[id].transform;
+            id = System.Array.IndexOf(shops, activeShops[id]);
             // && binds tighter than ||: shop id 2 is used either for a random half of spawns when
             // refillOpen is 3 and stock 2 exists, or whenever shop 1 is empty. The walk target
             // stays the shop picked from the list.

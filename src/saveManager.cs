@@ -191,7 +191,7 @@ public class saveManager : MonoBehaviour {
             manager.dialogue.dialogueList[i].hasPlayed = ES3.Load<bool>("dialoguePlayed" + i, filename);
         }
         for (int i = 0; i < _tutorials.tutorials.Length; i++) {
-            _tutorials.tutorials[i].hasPlayed = ES3.Load<bool>("tutorial" + i, filename);
+            _tutorials.tutorials[i].hasPlayed = ES3.KeyExists("tutorial" + i, filename) && ES3.Load<bool>("tutorial" + i, filename);
         }
     }
 

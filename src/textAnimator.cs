@@ -69,8 +69,10 @@ public class textAnimator : MonoBehaviour
     {
         bool check = false;
         string s = string.Empty;
+        // Command removes each segment from text, so the walk runs over a copy of the line.
+        string line = text;
 
-        for(int i = 0; i < text.Length; i++)
+        for(int i = 0; i < line.Length; i++)
         {
             if(check)
             {
@@ -80,10 +82,10 @@ public class textAnimator : MonoBehaviour
                 }
                 // A segment keeps both bars, for example "|BOOSTMONEY50|", so Command can remove
                 // it from the text.
-                s += text[i];
+                s += line[i];
 
             }
-            if(text[i] == '|')
+            if(line[i] == '|')
             {
                 check = !check;
             }

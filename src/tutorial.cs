@@ -204,11 +204,13 @@ public class tutorial : MonoBehaviour
 
     public void ClearTutorial()
     {
-        // Deletes the saved keys "tutorial0" up to the last tutorial index.
+        // Deletes the saved keys "tutorial0" up to the last tutorial index and marks each tutorial
+        // unplayed, so a later save does not write them back.
         for (int i = 0; i < tutorials.Length; i++)
         {
             if (ES3.KeyExists("tutorial" + i))
                 ES3.DeleteKey("tutorial" + i);
+            tutorials[i].hasPlayed = false;
         }
     }
 

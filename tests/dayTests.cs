@@ -108,6 +108,19 @@ public class dayTests : gameTest
     }
 
     [Fact]
+    public void CustomersBuyFromTheStockedGallonOfTheSecondCounter()
+    {
+        NewGame();
+        OpenDay();
+        manager.menu.counters[1].gameObject.SetActive(true);
+        int[] gallons = manager.recipe.gallonValue;
+        gallons[1] = 5;
+        WaitFor(() => gallons[1] < 5, 40);
+        Assert.InRange(gallons[1], 0, 4);
+        Assert.Equal(0, gallons[0]);
+    }
+
+    [Fact]
     public void TheDayClosesWithTheCycleAndEndDaySavesShiftsTheForecastAndMovesOn()
     {
         NewGame();

@@ -27,7 +27,7 @@ public class gameTest : IDisposable
         return game;
     }
 
-    /// <summary>A first run: choose a character and skip the opening cinematic.</summary>
+    /// <summary>A first run: choose a character, skip the opening cinematic and close the welcome page.</summary>
     protected host NewGame(int character = 0)
     {
         Start();
@@ -35,6 +35,7 @@ public class gameTest : IDisposable
         game.Press("characterSelect", "ConfirmSelection");
         game.Hold(2);
         game.Wait(11);
+        game.Click();
         return game;
     }
 

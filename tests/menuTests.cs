@@ -35,6 +35,22 @@ public class menuTests : gameTest
     }
 
     [Fact]
+    public void ForecastGearShopAndPrepPanelsSlideOutWhenAnotherMenuOpensAndInAgainLater()
+    {
+        NewGame();
+        menuHandler menu = manager.menu;
+        game.Press("manager", "OpenPlay");
+        foreach (string method in new[] { "Prep", "Forecast", "Gear", "Shop" }) game.Press("manager", method);
+        game.Press("manager", "OpenMain");
+        game.Wait(2);
+        Assert.False(menu.forecast.activeSelf || menu.gear.activeSelf || menu.shop.activeSelf || menu.prep.activeSelf);
+        game.Press("manager", "OpenPlay");
+        game.Press("manager", "Gear");
+        game.Wait(2);
+        Assert.True(menu.gear.activeSelf);
+    }
+
+    [Fact]
     public void ShopBuysWithinTheMoneySellsOnlyWholeStockAndChecksOut()
     {
         NewGame();
@@ -77,13 +93,13 @@ public class menuTests : gameTest
         Assert.Equal(5f, manager.cupCost);
         for (int i = 0; i < 21; i++) game.Press("recipeHandler", "AddCost", "-1");
         Assert.Equal(0f, manager.cupCost);
-        game.Slide("tempSlider", "tempSlider", 1);
+        game.Slide("counters", "tempSlider", 1);
         game.Wait(0.02f);
         Assert.Equal((210f, "210°"), (recipe.temp, recipe.tempText.text));
 
         foreach (string add in new[] { "AddMilk", "AddMilk", "AddSpice", "AddSpice", "AddCoffee", "AddCoffee", "AddCoffee" })
             game.Press("recipeHandler", add, "1");
-        game.Slide("tempSlider", "tempSlider", 0.5f);
+        game.Slide("counters", "tempSlider", 0.5f);
         game.Wait(0.02f);
         Assert.Equal((200f, 0.1f, 0.5f, 0.2f), (recipe.temp, recipe.sweetness, recipe.hotness, recipe.caffeine));
         manager.rainBoost = 0.15f;

@@ -41,6 +41,29 @@ public class saveTests : gameTest
         settings.bgmVolume = settings.sfxVolume = 1;
     }
 
+    [Fact]
+    public void DepthOfFieldStaysThroughTheIdleCinematic()
+    {
+        NewGame();
+        game.Slide("settings", "dofSlider", 60);
+        game.Wait(55);
+        Assert.True(Get<openingCinematic>().gameObject.activeSelf);
+        Assert.Equal(0.6f, Shader.GetGlobalFloat("dofIntensity"), 4);
+    }
+
+    [Fact]
+    public void TheSavedTemperatureIsTheRecipesFromTheStartOfARestart()
+    {
+        NewGame();
+        game.Press("manager", "OpenPlay");
+        game.Press("manager", "Prep");
+        game.Slide("saveManager", "recipeTempSlider", 0.5f);
+        game.Press("manager", "EndDay");
+        game.Wait(3);
+        Start();
+        Assert.Equal(200f, manager.recipe.temp);
+    }
+
     object[] Parts()
     {
         menuHandler menu = manager.menu;

@@ -63,6 +63,55 @@ public class storyTests : gameTest
     }
 
     [Fact]
+    public void TheWelcomePageShowsOnceTheCinematicIsOverAndAClickClosesItForGood()
+    {
+        Start();
+        tutorial tut = Get<tutorial>();
+        game.Wait(1);
+        game.Axis(-1);
+        game.Press("characterSelect", "ConfirmSelection");
+        Assert.False(tut.tutorialRoot.activeSelf);
+        game.Hold(2);
+        game.Wait(11);
+        Assert.True(tut.tutorialRoot.activeInHierarchy);
+        Assert.Equal("Welcome to your coffee stand.", tut.tutorials[0].rootPanel.text.text);
+        game.Click();
+        Assert.False(tut.tutorialRoot.activeSelf);
+        Assert.True(ES3.Load<bool>("tutorial0", "player.es3"));
+
+        Start();
+        game.Wait(1);
+        Assert.False(Get<tutorial>().tutorialRoot.activeSelf);
+    }
+
+    [Fact]
+    public void ClearedTutorialsPlayAgainInThisSessionAndAfterARestart()
+    {
+        NewGame();
+        game.Press("tutorial", "ClearTutorial");
+        game.Press("manager", "OpenPlay");
+        for (int i = 0; i < 4; i++) game.Click();
+        Assert.False(ES3.Load<bool>("tutorial0", "player.es3"));
+
+        game.Press("tutorial", "ClearTutorial");
+        Start();
+        Assert.False(manager.save.init);
+        game.Press("manager", "OpenPlay");
+        Assert.True(Get<tutorial>().tutorialRoot.activeSelf);
+    }
+
+    [Fact]
+    public void EveryCommandOnADialogueLineRuns()
+    {
+        NewGame();
+        textAnimator text = manager.dialogue.textAnim;
+        text.text = "|NAME| got |BOOSTPOPULARITY5| and |BOOSTMILK2|";
+        text.Init();
+        Assert.Equal("Maya got  and ", text.text);
+        Assert.Equal((2f, 0.5f), (manager.milk, manager.popularityBuffer));
+    }
+
+    [Fact]
     public void BirdsCrossAndReturnToThePoolAndCustomersWearTheirSheets()
     {
         NewGame();

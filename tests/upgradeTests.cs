@@ -87,6 +87,16 @@ public class upgradeTests : gameTest
     }
 
     [Fact]
+    public void AFinalStandLoadsWithTheLargeGallons()
+    {
+        NewGame();
+        for (int i = 0; i < 3; i++) game.Press("counter1", "LevelUp");
+        Start();
+        Assert.Equal(4, manager.menu.counters[0].level);
+        Assert.Equal(20, manager.recipe.maxCups[0]);
+    }
+
+    [Fact]
     public void GearInstallsForItsCostAndChoosingItAgainRefundsIt()
     {
         NewGame();
@@ -170,6 +180,35 @@ public class upgradeTests : gameTest
         OpenDay();
         game.Wait(3);
         Assert.Equal(12, manager.recipe.gallonValue[0]);
+    }
+
+    [Fact]
+    public void WithAllFourFinalUpgradesTheButtonStaysHiddenAndAutoBrewGoesOn()
+    {
+        NewGame();
+        manager.money = 2400;
+        Up("counter1", 2);
+        game.Press("counter1", "AddSecondary");
+        Up("counter1", 3);
+        Up("counter2", 2);
+        Up("counter2", 3);
+        Up("counter1", 4);
+        finalShop shop = Get<finalShop>();
+        foreach (string id in new[] { "3", "2", "0" })
+        {
+            game.Press("finalShop", "SetUpgrade", id);
+            game.Press("finalShop", "ConfirmUpgrade");
+        }
+        manager.milk = manager.spice = manager.coffee = 100;
+        OpenDay();
+        manager.spawners.SetActive(false);
+        game.Press("finalShop", "SetUpgrade", "1");
+        game.Press("finalShop", "ConfirmUpgrade");
+        manager.recipe.gallonValue[0] = 0;
+        game.Wait(4);
+        Assert.Equal(20, manager.recipe.gallonValue[0]);
+        game.Press("manager", "OpenMain");
+        Assert.False(shop.upgradeButton.gameObject.activeSelf);
     }
 
     [Fact]
