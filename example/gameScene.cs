@@ -558,7 +558,7 @@ public class gameScene
         uploadHS sync = dbObj.AddComponent<uploadHS>();
         sync.manager = manager;
         sync.downloaderSpawn = downloaderObj.transform;
-        sync.downloader = downloaderObj.AddComponent<UploadAndDownload>();
+        downloaderObj.AddComponent<UploadAndDownload>();
         sync.syncImage = Img("syncImage", ui.transform, false);
         sync.syncSprites = new[] { Art("sync0"), Art("sync1") };
         database.downloader = sync;

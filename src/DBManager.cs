@@ -92,7 +92,7 @@ public class DBManager : MonoBehaviour
     {
         Dictionary<string, string> form = new Dictionary<string, string>();
         form["name"] = ES3.Load<string>("username", "logged.es3");
-        form["hash"] = Hash(ES3.Load<string>("password", "logged.es3"));
+        form["hash"] = ES3.Load<string>("password", "logged.es3");
         Task<string> task = Post("create.php", form);
         while (!task.IsCompleted) yield return null;
         string[] reply = task.IsCompletedSuccessfully ? task.Result.Split('\n') : new string[] { "no", "No connection" };
@@ -135,7 +135,8 @@ public class DBManager : MonoBehaviour
         return await response.Content.ReadAsStringAsync();
     }
 
-    static string Hash(string password)
+    // logged.es3 and the server are given only this hash of the password
+    public static string Hash(string password)
     {
         return System.Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(password)));
     }

@@ -60,7 +60,7 @@ public class createUser : MonoBehaviour
         string savedPassword = password.text;
         string path = "logged.es3";
         if (ES3.FileExists(path)) ES3.DeleteFile(path);
-        ES3.Save("password", savedPassword, path);
+        ES3.Save("password", DBManager.Hash(savedPassword), path);
         ES3.Save("loggedIn", true, path);
         ES3.Save("username", savedName, path);
         manager.userName = savedName;

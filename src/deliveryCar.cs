@@ -18,6 +18,7 @@ public class deliveryCar : MonoBehaviour
     bool active;
     float deliveryTime = 1;
     bool collected;
+    int taken;
 
     public SpriteRenderer[] rend;
     public GameObject deliveryButton;
@@ -173,9 +174,10 @@ public class deliveryCar : MonoBehaviour
         int order = (manager.curOrder - random);
 
         // The first press takes cups from the gallons in order, spilling over; an order of 3 with
-        // stock 1,5,0 leaves 0,3,0. The second press pays, with the reduction drawn again.
+        // stock 1,5,0 leaves 0,3,0. The second press pays for the cups taken.
         if (!collected)
         {
+            taken = order;
             for (int a = 0; a < 3; a++)
             {
                 if (order > 0)
@@ -192,10 +194,11 @@ public class deliveryCar : MonoBehaviour
                     }
                 }
             }
+            taken -= order;
         }
         else
         {
-            manager.money += order * manager.cupCost;
+            manager.money += taken * manager.cupCost;
         }
     }
 

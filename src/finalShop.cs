@@ -88,6 +88,7 @@ public class finalShop : MonoBehaviour
 
     public void ConfirmUpgrade()
     {
+        if (upgrade[curUpgrade]) return;
         if (curUpgrade == 2 && !upgrade[3])
         {
             manager.MessageToPlayer("You Must Install Atrium!");

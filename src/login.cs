@@ -32,7 +32,7 @@ public class login : MonoBehaviour
     {
         string path = "logged.es3";
         if (ES3.FileExists(path)) ES3.DeleteFile(path);
-        ES3.Save("password", pass.text, path);
+        ES3.Save("password", DBManager.Hash(pass.text), path);
         ES3.Save("loggedIn", true, path);
         ES3.Save("username", user, path);
         manager.userName = user;

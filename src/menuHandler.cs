@@ -69,8 +69,7 @@ public class menuHandler : MonoBehaviour
         for(int c = 0; c < levelUpButtons.Length; c++)
         {
             levelUpButtons[c].image.color = new Color(0.98f, 0.9f, 0.7f);
-            // Button 0 always shows the grey colour, even when it is still interactable.
-            if (c == 0 || c < id - 1) levelUpButtons[c].image.color = new Color(0.4f, 0.5f, 0.28f); //grey button set
+            if (c < id - 1) levelUpButtons[c].image.color = new Color(0.4f, 0.5f, 0.28f); //grey button set
             // With id 4 this range check is skipped, so every button except the last stays as set
             // earlier; the final block below decides the last one.
             if (id != 4)

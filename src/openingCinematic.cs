@@ -105,6 +105,8 @@ public class openingCinematic : MonoBehaviour
             if (fadeBuffer < 0)
             {
                 fadeAnim.enabled = true;
+                bgm.enabled = true;
+                bgm.volume = bgmOrigin;
                 curScene = 0;
                 sceneBuffer = -1;
                 transitionBuffer = 1.1f;

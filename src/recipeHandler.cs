@@ -132,6 +132,7 @@ public class recipeHandler : MonoBehaviour
         {
             refills[id].filling = true;
             refills[id].anim.enabled = true;
+            refills[id].temp = temp;
             Brew();
             milkHold += milkAmount;
             spiceHold += spiceAmount;
@@ -193,8 +194,8 @@ public class recipeHandler : MonoBehaviour
                 if (refills[a].anim.enabled)
                 {
                     refills[a].temp -= Time.deltaTime * 0.1f;
-                    if (temp > 200) refills[a].tempIcon.sprite = tempSprites[0];
-                    else if (temp > 195) refills[a].tempIcon.sprite = tempSprites[1];
+                    if (refills[a].temp > 200) refills[a].tempIcon.sprite = tempSprites[0];
+                    else if (refills[a].temp > 195) refills[a].tempIcon.sprite = tempSprites[1];
                     else refills[a].tempIcon.sprite = tempSprites[2];
 
                     if (refills[a].button.color.a > 0.75f)

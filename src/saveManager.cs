@@ -40,7 +40,7 @@ public class saveManager : MonoBehaviour {
         }
         settings.handler.LoadSettings();
         manager.money = ES3.Load<float>("money", filename);
-        string[] grossProfit = ES3.Load<string>("grossProfit", "player.es3").Split('-');
+        string[] grossProfit = ES3.Load<string>("grossProfit", filename).Split('-');
         manager.totalRevenue = float.Parse(grossProfit[0]);
         manager.goodsCost = float.Parse(grossProfit[1]);
         manager.grossProfit = manager.totalRevenue - manager.goodsCost;
@@ -311,6 +311,7 @@ public class saveManager : MonoBehaviour {
         ES3.Save<bool>("canopy", manager.menu.canopy.activeSelf, filename);
         ES3.Save<bool>("heater", manager.menu.heater.activeSelf, filename);
         ES3.Save<bool>("decorations", manager.menu.decorations.activeSelf, filename);
+        Upload();
     }
 
     // Update is called once per frame

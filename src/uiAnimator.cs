@@ -115,7 +115,7 @@ public class uiAnimator : MonoBehaviour
 
     public void Close()
     {
-        if (whooshOut)
+        if (whooshIn)
         {
             aud.clip = whooshIn;
             aud.Stop();
@@ -138,7 +138,7 @@ public class uiAnimator : MonoBehaviour
         {
             closeButton.SetActive(false);
         }
-        rect.anchoredPosition = posOrigin;
+        if (!close) rect.anchoredPosition = posOrigin;
         close = true;
     }
 

@@ -32,19 +32,16 @@ public class uploadHS : MonoBehaviour
     private float downloadBuffer;
 
     /// <summary>
-    /// Handlers are static events, so they are attached only when a downloader already exists at
-    /// enable time; the first enable runs before Start creates one.
+    /// Handlers are static events, so they are attached at each enable, also the first one,
+    /// which runs before Start creates the downloader.
     /// </summary>
     private void OnEnable()
     {
-        if (downloader != null)
-        {
-            UploadAndDownload.onDownloadComplete += OnDownloadComplete;
-            UploadAndDownload.onUploadComplete += OnUploadComplete;
-            UploadAndDownload.onProgress += OnProgress;
-            UploadAndDownload.onUploadProgress += OnUploadProgress;
-            UploadAndDownload.onSaved += OnSavedToDisk;
-        }
+        UploadAndDownload.onDownloadComplete += OnDownloadComplete;
+        UploadAndDownload.onUploadComplete += OnUploadComplete;
+        UploadAndDownload.onProgress += OnProgress;
+        UploadAndDownload.onUploadProgress += OnUploadProgress;
+        UploadAndDownload.onSaved += OnSavedToDisk;
     }
 
     /// <summary>

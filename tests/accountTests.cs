@@ -56,6 +56,7 @@ public class accountTests : gameTest
         Create(name);
         Until(() => game.messages.Contains("Initiating Profile!") && File.Exists(Profile(name)));
         Assert.Equal(name, ES3.Load<string>("username", "logged.es3"));
+        Assert.DoesNotContain("\"pw\"", File.ReadAllText(Path.Combine(data, "logged.es3")));
         Assert.Equal(name, manager.userName);
         Assert.Equal(File.ReadAllText(Path.Combine(data, "player.es3")), File.ReadAllText(Profile(name)));
         Assert.Contains("\t" + name + "\t", File.ReadAllText(Path.Combine(server.folder, "accounts.txt")));
@@ -92,6 +93,7 @@ public class accountTests : gameTest
         Until(() => manager.money == 77);
         Assert.Equal(77f, ES3.Load<float>("money", "player.es3"));
         Assert.Equal(name, ES3.Load<string>("username", "logged.es3"));
+        Assert.DoesNotContain("\"pw\"", File.ReadAllText(Path.Combine(data, "logged.es3")));
         Assert.Equal(name, manager.userName);
         Assert.DoesNotContain("Initiating Profile!", game.messages);
     }

@@ -65,10 +65,13 @@ public class dayTests : gameTest
         game.Press("recipeHandler", "Prep", "0");
         Assert.False(recipe.refills[0].filling);
 
+        // A waiting gallon cools from the recipe's 201° and shows it
         recipe.gallonValue[0] = 3;
+        game.Slide("counters", "tempSlider", 0.55f);
         game.Press("recipeHandler", "Prep", "0");
-        game.Wait(4);
+        game.Wait(12);
         Assert.Equal(3, recipe.gallonValue[0]);
+        Assert.Equal(recipe.tempSprites[1], recipe.refills[0].tempIcon.sprite);
         Assert.DoesNotContain("No more ingredients!", game.messages);
         recipe.gallonValue[0] = 0;
         game.Wait(0.02f);

@@ -177,6 +177,9 @@ public class upgradeTests : gameTest
         manager.money = 320;
         game.Press("finalShop", "ConfirmUpgrade");
         Assert.True(shop.upgrade[0]);
+        manager.money = 320;
+        game.Press("finalShop", "ConfirmUpgrade");
+        Assert.Equal(320f, manager.money);
         OpenDay();
         game.Wait(3);
         Assert.Equal(12, manager.recipe.gallonValue[0]);
@@ -240,7 +243,7 @@ public class upgradeTests : gameTest
     }
 
     [Fact]
-    public void DeliveryOrderIsCappedByStockTakesCupsThenPays()
+    public void DeliveryOrderIsCappedByStockTakesCupsThenPaysForThoseTaken()
     {
         NewGame();
         OpenDay();
@@ -260,23 +263,23 @@ public class upgradeTests : gameTest
 
         gallons[0] = 1;
         gallons[1] = 5;
-        for (int i = 0; i < 50 && manager.curOrder < 2; i++)
+        for (int i = 0; i < 50 && manager.curOrder < 4; i++)
         {
             game.Press("delivery", "DeclineDelivery");
             game.Press("delivery", "OpenDelivery");
         }
-        int order = manager.curOrder;
+        Assert.Equal(4, manager.curOrder);
         game.Press("delivery", "CallCar");
         Assert.Contains("Car is on the way!", game.messages);
+        // Customers bought all but two cups while the car drove in: the two spill over both gallons
+        gallons[1] = 1;
         deliveryCar car = delivery.cars[0];
         for (int i = 0; i < 50 && !car.deliveryButton.activeSelf; i++) game.Wait(0.1f);
         game.Press("car0", "Delivery");
-        int taken = 6 - gallons[0] - gallons[1];
-        Assert.InRange(taken, order - 1, order);
-        Assert.Equal(taken > 0 ? 0 : 1, gallons[0]);
+        Assert.Equal((0, 0), (gallons[0], gallons[1]));
         float money = manager.money;
         for (int i = 0; i < 300 && !car.deliveryButton.activeSelf; i++) game.Wait(0.1f);
         game.Press("car0", "Delivery");
-        Assert.InRange(manager.money - money, (order - 1) * manager.cupCost, order * manager.cupCost);
+        Assert.Equal(2 * manager.cupCost, manager.money - money);
     }
 }
