@@ -136,6 +136,7 @@ public class deliveryManager : MonoBehaviour
 
     public void Upgrade()
     {
+        if (curUpgrades[curUpgrade]) return;
         if (upgradeCost[curUpgrade] <= manager.money)
         {
             for (int a = 0; a < cars.Length; a++)

@@ -79,6 +79,7 @@ public class houseRestoration : MonoBehaviour
 
     public void ConfirmRepair(bool ignoreCost = false)
     {
+        if (!ignoreCost && houseUpgrades[selected]) return;
         if (!ignoreCost && costs[selected] > manager.money)
         {
             manager.moneyAnim.Play("moneyUI_jump");

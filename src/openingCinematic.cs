@@ -65,12 +65,12 @@ public class openingCinematic : MonoBehaviour
             skipBuffer += Time.deltaTime * 0.6f;
             if (skipBuffer > 1f) fade = true;
         }
-        if (Input.GetMouseButtonUp(0)) skipBuffer = 0f;
+        if (!Input.GetMouseButton(0)) skipBuffer = 0f;
         actor.sprite = actorSprite[manager.characterSelection];
 
         if (skippable)
         {
-            if (Input.GetMouseButtonDown(0))
+            if (Input.GetMouseButton(0))
             {
                 fade = true;
             }

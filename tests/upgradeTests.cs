@@ -140,6 +140,7 @@ public class upgradeTests : gameTest
         {
             game.Press("house", "SelectRepairs", i.ToString());
             game.Press("house", "ConfirmRepair");
+            game.Press("house", "ConfirmRepair");
             Assert.Same(house.repairedPieces[i], house.houseRends[i].sprite);
             Assert.False(house.buttons[i].interactable);
         }
@@ -228,6 +229,8 @@ public class upgradeTests : gameTest
         Assert.Equal(50f, manager.money);
         Assert.True(delivery.cars.All(c => c.sideDecal.activeSelf) && delivery.displayCar.sideDecal.activeSelf);
         Assert.False(delivery.upgradeButtons[0].interactable);
+        game.Press("delivery", "Upgrade");
+        Assert.Equal(50f, manager.money);
         game.Press("delivery", "SelectUpgrade", "2");
         game.Press("delivery", "Upgrade");
         Assert.Equal(1f, delivery.cars[0].drivingSkills);
