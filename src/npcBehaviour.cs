@@ -225,7 +225,7 @@ public class npcBehaviour : MonoBehaviour
                 manager.popularityBuffer -= 0.015f;
             else manager.popularityBuffer -= 0.0075f;
             int id = flags[Random.Range(0, flags.Count)];
-            PlayEmote(id);              //if any of the above states are true, complain
+            if (tempPop || !_buy) PlayEmote(id);    //if any of the above states are true, complain, unless they could not pay
         }
         else if (tempPop) PlayEmote(6); //if not, be happy, unless they could not pay
 
