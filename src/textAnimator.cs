@@ -132,7 +132,7 @@ public class textAnimator : MonoBehaviour
             {
                 _command = _command.Replace("MONEY", string.Empty);
 
-                float i = (float)int.Parse(_command);
+                float i = int.Parse(_command);
                 manager.money += i;
                 // prevMoney follows the new total, and the daily profit grows by the same amount.
                 manager.prevMoney = manager.money;
@@ -145,7 +145,7 @@ public class textAnimator : MonoBehaviour
             {
                 _command = _command.Replace("POPULARITY", string.Empty);
 
-                float i = (float)int.Parse(_command);
+                float i = int.Parse(_command);
                 // Popularity is added at a tenth of its value, so 5 adds 0.5 to the buffer.
                 manager.popularityBuffer += i * 0.1f;
 
@@ -156,7 +156,7 @@ public class textAnimator : MonoBehaviour
             {
                 _command = _command.Replace("MILK", string.Empty);
 
-                float i = (float)int.Parse(_command);
+                float i = int.Parse(_command);
                 manager.milk += i;
 
                 manager.MessageToPlayer("Recieved " + i + " Milks!");
@@ -166,7 +166,7 @@ public class textAnimator : MonoBehaviour
             {
                 _command = _command.Replace("SPICE", string.Empty);
 
-                float i = (float)int.Parse(_command);
+                float i = int.Parse(_command);
                 manager.spice += i;
 
                 manager.MessageToPlayer("Recieved " + i + " Spices!");
@@ -176,7 +176,7 @@ public class textAnimator : MonoBehaviour
             {
                 _command = _command.Replace("COFFEE", string.Empty);
 
-                float i = (float)int.Parse(_command);
+                float i = int.Parse(_command);
                 manager.coffee += i;
 
                 manager.MessageToPlayer("Recieved " + i + " Coffees!");

@@ -60,7 +60,7 @@ public class uiAnimator : MonoBehaviour
 
         // Unity's bool conversion is false for a missing or destroyed RectTransform, so Init runs
         // only once.
-        if (!(bool)rect)
+        if (!rect)
         {
             Init();
         }
@@ -70,7 +70,7 @@ public class uiAnimator : MonoBehaviour
     {
         aud.volume = settings.sfxVolume * 1;
 
-        if (!(bool)rect)
+        if (!rect)
             return;
 
         if (!close)
