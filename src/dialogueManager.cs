@@ -328,14 +328,12 @@ public class dialogueManager : MonoBehaviour
         {
             talkBox1.SetActive(true);
             talkBox2.SetActive(false);
-            textAnim.voiceClips = new AudioClip[actor1.voiceClips.Length];
             textAnim.voiceClips = actor1.voiceClips;
         }
         else
         {
             talkBox1.SetActive(false);
             talkBox2.SetActive(true);
-            textAnim.voiceClips = new AudioClip[actor2.voiceClips.Length];
             textAnim.voiceClips = actor2.voiceClips;
         }
         isSet = true;

@@ -75,7 +75,6 @@ public class dialogueScript : MonoBehaviour
                 parsedDialogue.Add(add);
             }
         }
-        dialogue = new dialogueManager.DialogueLine[parsedDialogue.Count];
         dialogue = parsedDialogue.ToArray();
     }
     public bool isPlaying;
@@ -105,8 +104,6 @@ public class dialogueScript : MonoBehaviour
         manager.actor1 = actor1;
         manager.actor2 = actor2;
         // The manager receives this script's arrays by reference, not as copies.
-        manager.dialogue = new dialogueManager.DialogueLine[dialogue.Length];
-        manager.callbacks = new dialogueManager.Callback[callbacks.Length];
         manager.dialogue = dialogue;
         manager.callbacks = callbacks;
         manager.animType = animType;

@@ -221,9 +221,7 @@ public class textAnimator : MonoBehaviour
         string[] s = text.Split('*');
         // For "She waves *wave* hello" the split gives "She waves ", "wave" and " hello", so the
         // action is coloured orange inside its line, with the color then set back to white.
-        string f = s[0] + "<#FF8200>" + s[1] + "<#FFFFFF>" + s[2];
-       
-        text = f;
+        text = s[0] + "<#FF8200>" + s[1] + "<#FFFFFF>" + s[2];
         // curChar is set to the full length, so the action shows at once.
         curChar = text.Length;
     }

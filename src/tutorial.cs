@@ -48,7 +48,6 @@ public class tutorial : MonoBehaviour
         for (int j = 0; j < tutorials.Length; j++)
         {
             var data = new TutorialPage();
-            data.pages = tutorials[j].pages;
             data.rootPanel = tutorials[j].rootPanel;
 
             var parseTuts = new List<Tutorial>();
@@ -59,9 +58,8 @@ public class tutorial : MonoBehaviour
             {
                 Tutorial tut = new Tutorial();
                 tut.target = tutorials[j].pages[i].target;
-                tut.information = tutorials[j].pages[i].information;
 
-                var words = tutorials[j].pages[i].information.Split(' ').ToArray();
+                var words = tutorials[j].pages[i].information.Split(' ');
                 var collection = new List<string>();
                 var temp = new List<string>();
                 // Example: 23 words gives 3 chunks of 10, 10 and 3 words.
@@ -90,24 +88,19 @@ public class tutorial : MonoBehaviour
                     }
                 }
 
-                data.pages = new Tutorial[collection.Count];
                 for (int m = 0; m < collection.Count; m++)
                 {
                     Tutorial t = new Tutorial();
                     t.target = tut.target;
-                    t.information = tut.information;
-                    
                     t.information = collection[m];
                     parseTuts.Add(t);
                 }
             }
 
-            data.pages = new Tutorial[parseTuts.Count];
             data.pages = parseTuts.ToArray();
             parsedTutorials.Add(data);
 
         }
-        tutorials = new TutorialPage[parsedTutorials.Count];
         tutorials = parsedTutorials.ToArray();
     }
 
