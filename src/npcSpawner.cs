@@ -63,21 +63,21 @@ public class npcSpawner : MonoBehaviour
         }
         if (activeShops.Count > 0 && totalGallon > 0)
         {
-            npcBehaviour _buff = Instantiate(npcSpawn, transform.position, Quaternion.identity).GetComponent<npcBehaviour>();
+            npcBehaviour _npc = Instantiate(npcSpawn, transform.position, Quaternion.identity).GetComponent<npcBehaviour>();
             int id = Random.Range(0, activeShops.Count);
-            _buff.target = activeShops[id].transform;
+            _npc.target = activeShops[id].transform;
             id = System.Array.IndexOf(shops, activeShops[id]);
             // && binds tighter than ||: shop id 2 is used either for a random half of spawns when
             // refillOpen is 3 and stock 2 exists, or whenever shop 1 is empty. The walk target
             // stays the shop picked from the list.
             if (main.menu.recipe.refillOpen == 3 && Random.Range(0, 100) > 50 && main.menu.recipe.gallonValue[2] > 0 || id == 1 && main.menu.recipe.gallonValue[1] == 0) id = 2;
-            _buff.shopId = id;
-            _buff.recipe = recipe;
-            _buff.manager = main;
+            _npc.shopId = id;
+            _npc.recipe = recipe;
+            _npc.manager = main;
             spawnBuffer = Random.Range(0.6f, 1f);       //reset spawn clock
             // Each new customer sits slightly lower and closer to the camera than the one before
             // it.
-            _buff.transform.position = new Vector3(_buff.transform.position.x, _buff.transform.position.y + (-offset * 0.8f) + 0.015f, -0.09f + -offset);        //layer crowd
+            _npc.transform.position = new Vector3(_npc.transform.position.x, _npc.transform.position.y + (-offset * 0.8f) + 0.015f, -0.09f + -offset);        //layer crowd
             offset += 0.002f;
         }
     }

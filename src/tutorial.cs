@@ -51,8 +51,7 @@ public class tutorial : MonoBehaviour
             data.rootPanel = tutorials[j].rootPanel;
 
             var parseTuts = new List<Tutorial>();
-            // Counts words, not characters.
-            int charPerLine = 10;
+            int wordsPerPage = 10;
 
             for (int i = 0; i < tutorials[j].pages.Length; i++)
             {
@@ -63,15 +62,15 @@ public class tutorial : MonoBehaviour
                 var collection = new List<string>();
                 var temp = new List<string>();
                 // Example: 23 words gives 3 chunks of 10, 10 and 3 words.
-                int pageCount = Mathf.CeilToInt(words.Length / (float)charPerLine);
+                int pageCount = Mathf.CeilToInt(words.Length / (float)wordsPerPage);
                 for (int l = 0; l < pageCount; l++)
                 {
                     temp.Clear();
-                    for (int k = 0; k < charPerLine; k++)
+                    for (int k = 0; k < wordsPerPage; k++)
                     {
-                        if (words.Length > k + (l * charPerLine))
+                        if (words.Length > k + (l * wordsPerPage))
                         {
-                            temp.Add((words[k + (l * charPerLine)]));
+                            temp.Add((words[k + (l * wordsPerPage)]));
                         }
                     }
                     var str = string.Join(" ", temp.ToArray());
@@ -161,16 +160,16 @@ public class tutorial : MonoBehaviour
         if (tutorials[_tutorial].hasPlayed)
             return;
 
-        var curTuturialPage = tutorials[_tutorial];
+        var curTutorialPage = tutorials[_tutorial];
         curTutorial = _tutorial;
-        curTuturialPage.rootPanel.text.text = curTuturialPage.pages[0].information;
+        curTutorialPage.rootPanel.text.text = curTutorialPage.pages[0].information;
 
-        if (curTuturialPage.pages[0].target != null)
+        if (curTutorialPage.pages[0].target != null)
         {
-            var targetPos = curTuturialPage.pages[0].target.transform.position;
-            if (curTuturialPage.pages[0].target.transform.GetComponentInParent<Canvas>() != GetComponentInParent<Canvas>())
+            var targetPos = curTutorialPage.pages[0].target.transform.position;
+            if (curTutorialPage.pages[0].target.transform.GetComponentInParent<Canvas>() != GetComponentInParent<Canvas>())
             {
-                targetPos = mainCam.WorldToScreenPoint(curTuturialPage.pages[0].target.transform.position);
+                targetPos = mainCam.WorldToScreenPoint(curTutorialPage.pages[0].target.transform.position);
             }
             targetCrosshair.transform.position = targetPos;
         }
@@ -179,7 +178,7 @@ public class tutorial : MonoBehaviour
             targetCrosshair.gameObject.SetActive(false);
         }
         tutorialRoot.SetActive(true);
-        curTuturialPage.rootPanel.panel.gameObject.SetActive(true);
+        curTutorialPage.rootPanel.panel.gameObject.SetActive(true);
         targetCrosshair.gameObject.SetActive(true);
     }
 
@@ -217,14 +216,14 @@ public class tutorial : MonoBehaviour
             return;
 
         var rect = tutorials[curTutorial].rootPanel.panel;
-        var curTurtoial = tutorials[curTutorial];
-        if (curTurtoial.pages[curPage].target != null)
+        var curTutorialPage = tutorials[curTutorial];
+        if (curTutorialPage.pages[curPage].target != null)
         {
-            var targetPos = curTurtoial.pages[curPage].target.transform.position;
-            if (curTurtoial.pages[curPage].target.transform.GetComponentInParent<Canvas>() != GetComponentInParent<Canvas>())
+            var targetPos = curTutorialPage.pages[curPage].target.transform.position;
+            if (curTutorialPage.pages[curPage].target.transform.GetComponentInParent<Canvas>() != GetComponentInParent<Canvas>())
             {
                 Debug.Log("TUT");
-                targetPos = mainCam.WorldToScreenPoint(curTurtoial.pages[curPage].target.transform.position);
+                targetPos = mainCam.WorldToScreenPoint(curTutorialPage.pages[curPage].target.transform.position);
             }
             targetCrosshair.transform.position = targetPos;
 
@@ -247,29 +246,29 @@ public class tutorial : MonoBehaviour
         {
             rect.transform.position = panelOrigin;
         }
-        var dir = tutorials[curTutorial].rootPanel.tRightPivot;
+        var corner = tutorials[curTutorial].rootPanel.tRightPivot;
 
         Shader.SetGlobalVector("TutTarget", Camera.main.WorldToScreenPoint(targetCrosshair.position));
         // Picks the panel corner that faces the target as the start of the line.
         if (targetCrosshair.position.x > rect.position.x)
         {
             if (targetCrosshair.position.y > rect.position.y)
-                dir = tutorials[curTutorial].rootPanel.tRightPivot;
+                corner = tutorials[curTutorial].rootPanel.tRightPivot;
             else
-                dir = tutorials[curTutorial].rootPanel.bRightPivot;
+                corner = tutorials[curTutorial].rootPanel.bRightPivot;
         }
         else
         {
             if (targetCrosshair.position.y > rect.position.y)
-                dir = tutorials[curTutorial].rootPanel.tLeftPivot;
+                corner = tutorials[curTutorial].rootPanel.tLeftPivot;
             else
-                dir = tutorials[curTutorial].rootPanel.bLeftPivot;
+                corner = tutorials[curTutorial].rootPanel.bLeftPivot;
         }
 
         if (tutorials[curTutorial].pages[curPage].target != null)
         {
             targetCrosshair.gameObject.SetActive(true);
-            var start = dir.position;
+            var start = corner.position;
             // GUI coordinates grow downward, so both ends are flipped from transform screen space.
             start.y = Screen.height - start.y;
             var end = targetCrosshair.position;
@@ -294,7 +293,7 @@ public class tutorial : MonoBehaviour
             a += 180;
         }
         // Integer division runs before Ceil, so 12 gives 6 and an odd width rounds down.
-        int width2 = (int) Mathf.Ceil(width / 2);
+        int halfWidth = (int) Mathf.Ceil(width / 2);
 //Texture of the line
         point.SetPixel(0,0, new Color(0.96f, 0.62f, 0.34f));
         // Apply uploads the changed pixel, and DrawTexture then stretches that one pixel across
@@ -303,7 +302,7 @@ public class tutorial : MonoBehaviour
 //Rotate the GUI
         GUIUtility.RotateAroundPivot(a, start);
 //Draw the line
-        GUI.DrawTexture(new Rect(start.x, start.y - width2, d.magnitude, width), point );
+        GUI.DrawTexture(new Rect(start.x, start.y - halfWidth, d.magnitude, width), point );
 //Unrotate the GUI
         GUIUtility.RotateAroundPivot(-a, start);
     }
