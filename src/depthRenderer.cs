@@ -40,7 +40,7 @@ public class depthRenderer : MonoBehaviour
             copyRend.material = depthMaterial;
             // Brightness is z times 10 clamped to 0..1: z 0.05 gives 0.5, z 0.1 or more gives full
             // white.
-            copyRend.color = new Color(1, 1, 1, 1) * Mathf.Clamp01(rend[i].transform.position.z * 10);
+            copyRend.color = Color.white * Mathf.Clamp01(rend[i].transform.position.z * 10);
             if (sync)
                 synced[i] = copyRend;
         }

@@ -15,7 +15,7 @@ public class mirrorActive : MonoBehaviour
         // rather than every frame.
         if (main.activeSelf == target.activeSelf)
         {
-            main.SetActive(!target.activeSelf); ;
+            main.SetActive(!target.activeSelf);
         }
     }
 }

@@ -196,7 +196,7 @@ public class openingCinematic : MonoBehaviour
         // The lerp factor is divided by distance, so the camera moves at a roughly steady speed;
         // at zero distance the factor becomes infinite and Lerp clamps it to the target.
         UICam.transform.position = Vector3.Lerp(UICam.transform.position, _pos, (Time.deltaTime * transitionSpeed / (Vector3.Distance(_pos, UICam.transform.position))));
-        UICam.orthographicSize = Mathf.Lerp(UICam.orthographicSize, trackRoots[curScene].localScale.x * 0.25f, 5 * Time.deltaTime * transitionSpeed / (Mathf.Abs(UICam.orthographicSize - trackRoots[curScene].localScale.x))); ;
+        UICam.orthographicSize = Mathf.Lerp(UICam.orthographicSize, trackRoots[curScene].localScale.x * 0.25f, 5 * Time.deltaTime * transitionSpeed / (Mathf.Abs(UICam.orthographicSize - trackRoots[curScene].localScale.x)));
 
         // Blur strength follows camera movement per step, reaching full strength at 0.01 units.
         transitionMaterial.SetFloat("_intensity", Mathf.Clamp01(Vector3.Distance(UICam.transform.position, prevCamPos) * 100));

@@ -27,7 +27,7 @@ public class uiAnimator : MonoBehaviour
     {
         rect = target.gameObject.GetComponent<RectTransform>();
         posOrigin = rect.anchoredPosition;
-        dir = new Vector3(0, 0, 0);
+        dir = Vector3.zero;
         if(direction == Direction.Up)
         {
             dir = new Vector3(0, 1, 0) * animDistance;
