@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using TMPro;
 
 /// <summary>
-/// The game's scene, built in code as the engine would load it: every object the jobs use, each
+/// The game's scene, built in code as the engine would load it: every object the game uses, each
 /// script's fields wired as the inspector would, short placeholder data and blank art. Scripts are
 /// added in an order that lets each Start find what it reads.
 /// </summary>
