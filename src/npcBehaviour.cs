@@ -167,7 +167,7 @@ public class npcBehaviour : MonoBehaviour
         if (_buy)       //npc will go to counter and purchase.
         {
             pauseBuffer = Random.Range(0.5f, 1);
-            Vector3 _trans = Vector2.zero;
+            Vector3 _trans = Vector3.zero;
             _trans.x = cash;                    //cash carried over
             _trans.z = shopId;                  //id
             // About 39% of buyers take round(cash/3) cups; the rest keep y = 0, which the clamp
