@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
@@ -55,9 +54,6 @@ public class tutorial : MonoBehaviour
 
             for (int i = 0; i < tutorials[j].pages.Length; i++)
             {
-                Tutorial tut = new Tutorial();
-                tut.target = tutorials[j].pages[i].target;
-
                 var words = tutorials[j].pages[i].information.Split(' ');
                 var collection = new List<string>();
                 var temp = new List<string>();
@@ -90,7 +86,7 @@ public class tutorial : MonoBehaviour
                 for (int m = 0; m < collection.Count; m++)
                 {
                     Tutorial t = new Tutorial();
-                    t.target = tut.target;
+                    t.target = tutorials[j].pages[i].target;
                     t.information = collection[m];
                     parseTuts.Add(t);
                 }
